@@ -1,0 +1,65 @@
+using UnityEngine;
+using System.Xml;
+
+public class GeneralUtilsScript : MonoBehaviour {
+
+    public static void setBoolValue(XmlElement xmlElement, out bool outValue, bool defValue)
+    {
+        if (xmlElement != null)
+        {
+            bool boolValue;
+            bool.TryParse(xmlElement.InnerText, out boolValue);
+
+            outValue = boolValue;
+        }
+        else
+        {
+            outValue = defValue;
+        }
+    }
+
+    public static void setUintlValue(XmlElement xmlElement, out uint outValue, uint defValue)
+    {
+        if (xmlElement != null)
+        {
+            uint uintValue;
+            uint.TryParse(xmlElement.InnerText, out uintValue);
+
+            outValue = uintValue;
+        }
+        else
+        {
+            outValue = defValue;
+        }
+    }
+
+    public static void setFloatlValue(XmlElement xmlElement, out float outValue, float defValue)
+    {
+        if (xmlElement != null)
+        {
+            float floatValue;
+            float.TryParse(xmlElement.InnerText, out floatValue);
+
+            outValue = floatValue;
+        }
+        else
+        {
+            outValue = defValue;
+        }
+    }
+
+    public static void setLonglValue(XmlElement xmlElement, out long outValue, long defValue)
+    {
+        if (xmlElement != null)
+        {
+            long longValue;
+            long.TryParse(xmlElement.InnerText, out longValue);
+
+            outValue = longValue;
+        }
+        else
+        {
+            outValue = defValue;
+        }
+    }
+}

@@ -1,0 +1,132 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Events;
+
+public class removeAdsPlacement : MonoBehaviour
+{
+    private enum ButtonState
+    {
+        Enter,
+        Shown,
+        Exit,
+        Hidden
+    }
+
+    public float speed = 4f;
+
+    private ButtonState state = ButtonState.Hidden;
+    private float radio;
+
+    private Text mText;
+
+    private UnityAction eventsListener;
+
+    void Start()
+    {
+        Color meshColor = gameObject.GetComponentInChildren<Renderer>().material.color;
+        meshColor.a = 0;
+        gameObject.GetComponentInChildren<Renderer>().material.color = meshColor;
+
+        mText = GetComponentInChildren<Text>();
+        Color textColor = mText.color;
+        textColor.a = 0;
+        mText.color = textColor;
+
+        CheckEnabled();
+    }
+
+    void Update()
+    {
+        if ((state == removeAdsPlacement.ButtonState.Enter) || (state == removeAdsPlacement.ButtonState.Exit))
+        {
+            if (radio < 1)
+            {
+                radio += Time.deltaTime * speed;
+
+                float val = (state == removeAdsPlacement.ButtonState.Enter) ? 1 : 0;
+                Color meshColor = gameObject.GetComponentInChildren<Renderer>().material.color;
+
+                if (radio >= 1 || radio == 1)
+                {
+                    radio = 1;
+
+                    if (state == removeAdsPlacement.ButtonState.Enter)
+                    {
+                        state = ButtonState.Shown;
+                        meshColor.a = 1;
+                        gameObject.GetComponentInChildren<Renderer>().material.color = meshColor;
+                    }
+                    else
+                    {
+                        state = ButtonState.Hidden;
+                        meshColor.a = 0;
+                        gameObject.GetComponentInChildren<Renderer>().material.color = meshColor;
+                    }
+                }
+                else
+                {
+                    if (state == removeAdsPlacement.ButtonState.Enter)
+                    {
+                        val = Transitions.transitionEaseOut(radio);
+                        meshColor.a = radio;
+                        gameObject.GetComponentInChildren<Renderer>().material.color = meshColor;
+                    }
+                    else if (state == removeAdsPlacement.ButtonState.Exit)
+                    {
+                        meshColor.a = 1 - radio;
+                        val = Transitions.transitionEaseOut(1 - radio);
+                    }
+                }
+
+                gameObject.GetComponentInChildren<Renderer>().material.color = meshColor;
+                Color textColor = mText.color;
+                textColor.a = val;
+                mText.color = textColor;
+            }
+        }
+    }
+
+    void OnEnable()
+    {
+        eventsListener = new UnityAction(BillingReadyTriggerFunction);
+        EventManagerScript.StartListening("event_billingManagerReady", eventsListener);
+    }
+
+    void OnDisable()
+    {
+        EventManagerScript.StopListening("event_billingManagerReady", eventsListener);
+        eventsListener = null;
+    }
+
+    void BillingReadyTriggerFunction()
+    {
+        CheckEnabled();
+    }
+
+    private void CheckEnabled()
+    {
+        if (BillingManager.instance.hasUserRemovedAds)
+        {
+            Destroy(gameObject);
+        }
+    }
+
+    void OnMouseUp()
+    {
+		if (state == removeAdsPlacement.ButtonState.Shown) {
+			BillingManager.instance.startBilling(AppConfigurationScript.IN_APP__REMOVE_ADS);
+		}
+    }
+
+    public void hide()
+    {
+        radio = 0;
+        state = ButtonState.Exit;
+    }
+
+    public void show()
+    {
+        radio = 0;
+        state = ButtonState.Enter;
+    }
+}
