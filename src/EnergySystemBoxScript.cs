@@ -31,7 +31,7 @@ public class EnergySystemBoxScript : MonoBehaviour {
 
 	void Awake() {
 		manager = FindObjectOfType<PlayByOrder>();
-		eventsListener = new UnityAction(TriggerFunction);
+		eventsListener = new UnityAction(() => TriggerFunction());
 		
 		state = ModuleState.Hidden;
 
