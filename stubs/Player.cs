@@ -219,7 +219,7 @@ namespace UnityEngine
             return area.size.x > 0 && area.size.y > 0;
         }
 
-        // What a person sees: the texts on screen, then what can be clicked there.
+        // What a person sees: the texts on screen, then what can be clicked there and is not drawn transparent.
         private static void Look()
         {
             float halfWidth = Screen.width / 200f, halfHeight = Screen.height / 200f;
@@ -238,7 +238,8 @@ namespace UnityEngine
             }
             foreach (GameObject go in scene)
             {
-                if (!ClickArea(go, out Bounds b)) continue;
+                Renderer shown = go.GetComponentInChildren<Renderer>();
+                if (!ClickArea(go, out Bounds b) || (shown != null && (!shown.enabled || shown.material.color.a <= 0))) continue;
                 float left = Math.Max(b.center.x - b.size.x / 2, -halfWidth), right = Math.Min(b.center.x + b.size.x / 2, halfWidth);
                 float bottom = Math.Max(b.center.y - b.size.y / 2, -halfHeight), top = Math.Min(b.center.y + b.size.y / 2, halfHeight);
                 if (left < right && bottom < top) Console.Out.WriteLine("[click] " + go.name + " " + Point((left + right) / 2, (bottom + top) / 2));

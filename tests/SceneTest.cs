@@ -58,12 +58,12 @@ public abstract class SceneTest : IDisposable
         return Run("look");
     }
 
-    /// <summary>Clicks the named object where `look` shows it, then lets the screen settle.</summary>
-    protected void Click(string name, float settle = 1.5f)
+    /// <summary>Clicks the named object where `look` shows it, lets the screen settle and returns what was printed.</summary>
+    protected string Click(string name, float settle = 1.5f)
     {
         Match m = Regex.Match(Look(), @"^\[click\] " + Regex.Escape(name) + @" \((\S+), (\S+)\)$", RegexOptions.Multiline);
         Assert.True(m.Success, name + " is not on screen:\n" + Look());
-        Run("click " + m.Groups[1].Value + " " + m.Groups[2].Value, "wait " + settle.ToString(CultureInfo.InvariantCulture));
+        return Run("click " + m.Groups[1].Value + " " + m.Groups[2].Value, "wait " + settle.ToString(CultureInfo.InvariantCulture));
     }
 
     protected static string Text(string look, string name)
