@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using Xunit;
 
@@ -161,5 +162,43 @@ public class GameTests : SceneTest
         Assert.True(GameData.gameBoxScript.isPlaying());
         Assert.True(GameData.gameBoxScript.userAlreadyAppliedHint());
         Assert.True(Distance() <= 3);
+    }
+
+    [Fact]
+    public void AShortDragSlidesBackAndATileAwayFromTheGapStays()
+    {
+        Start();
+        OpenLevelOne();
+        Play();
+        GamePicPartScript empty = Empty();
+        int x = empty.currentXIndex == 0 ? 1 : empty.currentXIndex - 1, y = empty.currentYIndex;
+        Bounds tile = GameData.picParts[x, y].GetComponent<Renderer>().bounds;
+        float toGap = (empty.currentXIndex - x) * tile.size.x;
+        Run(FormattableString.Invariant($"drag {tile.center.x} {tile.center.y} {toGap * 0.4f} 0"), "wait 0.5");
+        Assert.Equal(tile.center.x, GameData.picParts[x, y].GetComponent<Renderer>().bounds.center.x, 3);
+        Assert.Equal(0, GameData.gameBoxScript.currentLevelData.numOfSteps);
+
+        GameObject farTile = null;
+        foreach (GameObject part in GameData.picParts)
+        {
+            GamePicPartScript p = part.GetComponent<GamePicPartScript>();
+            if (Math.Abs(p.currentXIndex - empty.currentXIndex) + Math.Abs(p.currentYIndex - empty.currentYIndex) >= 2) farTile = part;
+        }
+        Vector3 farCenter = farTile.GetComponent<Renderer>().bounds.center;
+        Run(FormattableString.Invariant($"drag {farCenter.x} {farCenter.y} 2 2"), "wait 0.5");
+        Assert.Equal(farCenter, farTile.GetComponent<Renderer>().bounds.center);
+        Assert.Equal(0, GameData.gameBoxScript.currentLevelData.numOfSteps);
+    }
+
+    [Fact]
+    public void MoreThanHalfTheMovesCostsAStar()
+    {
+        Start();
+        OpenLevelOne();
+        Play();
+        GameData.gameBoxScript.currentLevelData.numOfSteps = 20;
+        Win();
+        Assert.Equal(2, GameData.gameBoxScript.currentLevelData.numOfStarsOfLastLevel);
+        Assert.Contains("[click] FinishScreenNextButton", Look());
     }
 }

@@ -27,7 +27,7 @@ public abstract class SceneTest : IDisposable
     public void Dispose()
     {
         Console.SetError(mError);
-        Directory.Delete(dataPath, true);
+        if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
     }
 
     protected void Start()
