@@ -13,7 +13,7 @@ public class DataTests : SceneTest
         GameData.playerData.worldsData[0][5].levels[8].finished = true;
         Click("DifficultyLevelBoxEasy");
         Click("BackButton");
-        Assert.False(ScreenLock("Medium"));
+        Assert.False(Locked("Medium"));
         Click("DifficultyLevelBoxMedium");
         Run("click 0 0", "wait 1.5", "click -2.75 2.06", "wait 4.5");
         Play();
@@ -27,11 +27,6 @@ public class DataTests : SceneTest
         Assert.False(world.levels[1].isLocked);
         Assert.Equal(15u, GameData.playerData.energySystem.currentCount);
         Assert.Equal("15/16", Text(Look(), "EnergyText"));
-    }
-
-    private static bool ScreenLock(string difficulty)
-    {
-        return GameObject.Find("DifficultyLevelBox" + difficulty).transform.Find("LockImage").GetComponent<SpriteRenderer>().enabled;
     }
 
     [Fact]

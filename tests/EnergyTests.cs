@@ -98,11 +98,7 @@ public class EnergyTests : SceneTest
     public void OutOfMovesOrTimeWithEnergyOffersMore()
     {
         Start();
-        OpenLevelOne();
-        Play();
-        GameData.gameBoxScript.currentLevelData.numOfSteps = 32;
-        GamePicPartScript empty = Empty();
-        Slide(empty.currentXIndex == 0 ? 1 : empty.currentXIndex - 1, empty.currentYIndex);
+        UseTheLastMove();
         Assert.Equal("+8 moves for:", Text(Look(), "LineText"));
         Assert.Equal("More moves?", Text(Look(), "HeaderText"));
         Assert.False(GameData.gameBoxScript.isPlaying());

@@ -80,8 +80,7 @@ public class GameTests : SceneTest
         Assert.Equal("Level  1", Text(Look(), "GameHeader"));
         GameData.gameBoxScript.currentLevelData.movesLimit = 1;
         Play();
-        GamePicPartScript empty = Empty();
-        Slide(empty.currentXIndex == 0 ? 1 : empty.currentXIndex - 1, empty.currentYIndex);
+        SlideBesideTheGap();
         Run("wait 1");
         Assert.Equal("You ran out of moves", Text(Look(), "MessageText"));
         Click("FailedScreenLevelsButton");
@@ -154,8 +153,7 @@ public class GameTests : SceneTest
 
         Click("FinishScreenRetryButton", 4);
         Play();
-        GamePicPartScript empty = Empty();
-        Slide(empty.currentXIndex == 0 ? 1 : empty.currentXIndex - 1, empty.currentYIndex);
+        SlideBesideTheGap();
         uint energy = GameData.playerData.energySystem.currentCount;
         Click("HintButton", 2);
         Assert.Equal(energy - 3, GameData.playerData.energySystem.currentCount);

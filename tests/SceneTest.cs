@@ -85,6 +85,12 @@ public abstract class SceneTest : IDisposable
         return Regex.Matches(look, "^" + Regex.Escape(name) + " ", RegexOptions.Multiline).Count;
     }
 
+    /// <summary>Whether the difficulty box shows its lock.</summary>
+    protected static bool Locked(string difficulty)
+    {
+        return GameObject.Find("DifficultyLevelBox" + difficulty).transform.Find("LockImage").GetComponent<SpriteRenderer>().enabled;
+    }
+
     protected static T Find<T>(string name) where T : Component
     {
         return GameObject.Find(name).GetComponent<T>();
@@ -116,6 +122,22 @@ public abstract class SceneTest : IDisposable
         GamePicPartScript empty = Empty();
         float cell = tile.size.x / 0.99f;
         Run(FormattableString.Invariant($"drag {tile.center.x} {tile.center.y} {(empty.currentXIndex - x) * cell} {(empty.currentYIndex - y) * cell}"), "wait 0.3");
+    }
+
+    /// <summary>Slides the tile left of the gap, or right of it at the left edge, into the gap.</summary>
+    protected void SlideBesideTheGap()
+    {
+        GamePicPartScript empty = Empty();
+        Slide(empty.currentXIndex == 0 ? 1 : empty.currentXIndex - 1, empty.currentYIndex);
+    }
+
+    /// <summary>Starts level 1 (33 moves) and plays its last move.</summary>
+    protected void UseTheLastMove()
+    {
+        OpenLevelOne();
+        Play();
+        GameData.gameBoxScript.currentLevelData.numOfSteps = 32;
+        SlideBesideTheGap();
     }
 
     protected static GamePicPartScript Empty()

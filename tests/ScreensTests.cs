@@ -12,8 +12,8 @@ public class ScreensTests : SceneTest
         string look = Run("wait 1", "look");
         Assert.Equal(new[] { "Easy", "Medium", "Hard", "Extreme" }, Texts(look, "DifficultyText"));
         Assert.Equal(4, Regex.Matches(look, @"^StarsText .*: 0/162$", RegexOptions.Multiline).Count);
-        Assert.False(Lock("Easy"));
-        Assert.True(Lock("Medium") && Lock("Hard") && Lock("Extreme"));
+        Assert.False(Locked("Easy"));
+        Assert.True(Locked("Medium") && Locked("Hard") && Locked("Extreme"));
         Assert.Contains("[click] InfoButton", look);
         Assert.DoesNotContain("[click] BackButton", look);
     }
@@ -46,10 +46,5 @@ public class ScreensTests : SceneTest
         Assert.Equal(new[] { "1" }, Texts(look, "LevelNumberText"));
         Run("click 0 2.06", "wait 1.5");
         Assert.Equal(9, Count(Look(), "[click] LevelSelectionBox(Clone)"));
-    }
-
-    protected static bool Lock(string difficulty)
-    {
-        return GameObject.Find("DifficultyLevelBox" + difficulty).transform.Find("LockImage").GetComponent<SpriteRenderer>().enabled;
     }
 }

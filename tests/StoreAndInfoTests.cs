@@ -5,10 +5,6 @@ using Xunit;
 /// <summary>The store, remove-ads, the info box, the rate request, the blocked user and the clouds.</summary>
 public class StoreAndInfoTests : SceneTest
 {
-    private static bool Locked(string difficulty)
-    {
-        return GameObject.Find("DifficultyLevelBox" + difficulty).transform.Find("LockImage").GetComponent<SpriteRenderer>().enabled;
-    }
 
     [Fact]
     public void ALockedDifficultyOpensTheStoreAndUnlocksOncePaid()
@@ -40,11 +36,7 @@ public class StoreAndInfoTests : SceneTest
         Run("wait 1");
         Assert.DoesNotContain("Remove ads", Look());
 
-        OpenLevelOne();
-        Play();
-        GameData.gameBoxScript.currentLevelData.numOfSteps = 32;
-        GamePicPartScript empty = Empty();
-        Slide(empty.currentXIndex == 0 ? 1 : empty.currentXIndex - 1, empty.currentYIndex);
+        UseTheLastMove();
         Assert.Equal("+8 moves for:", Text(Look(), "LineText"));
         UnityPurchasing.PayForTest("sp_extra_moves");
         Run("wait 0.5");
