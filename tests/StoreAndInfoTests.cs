@@ -5,7 +5,6 @@ using Xunit;
 /// <summary>The store, remove-ads, the info box, the rate request, the blocked user and the clouds.</summary>
 public class StoreAndInfoTests : SceneTest
 {
-
     [Fact]
     public void ALockedDifficultyOpensTheStoreAndUnlocksOncePaid()
     {
