@@ -268,11 +268,13 @@ public class PlayByOrder : MonoBehaviour {
 		string id = product.definition.id;
 		EnergySystem energy = GameData.playerData.energySystem;
 		if(!success) {
-			if(openPopupScript<BuyMoreEnergyBoxScript>() != null) {
-				openPopupScript<BuyMoreEnergyBoxScript>().setType(BuyMoreEnergyBoxScript.ScreenType.PurchaseFailed);
+			BuyMoreEnergyBoxScript buyMoreEnergy = openPopupScript<BuyMoreEnergyBoxScript>();
+			OutOfTimeMovesRequestBox moreMovesOrTime = openPopupScript<OutOfTimeMovesRequestBox>();
+			if(buyMoreEnergy != null) {
+				buyMoreEnergy.setType(BuyMoreEnergyBoxScript.ScreenType.PurchaseFailed);
 			}
-			else if(openPopupScript<OutOfTimeMovesRequestBox>() != null) {
-				openPopupScript<OutOfTimeMovesRequestBox>().setType(OutOfTimeMovesRequestBox.ScreenType.PurchaseFailed);
+			else if(moreMovesOrTime != null) {
+				moreMovesOrTime.setType(OutOfTimeMovesRequestBox.ScreenType.PurchaseFailed);
 			}
 		}
 		else if(id == AppConfigurationScript.IN_APP__MEDIUM_LEVEL || id == AppConfigurationScript.IN_APP__HARD_LEVEL || id == AppConfigurationScript.IN_APP__EXTREME_LEVEL) {
