@@ -68,8 +68,8 @@ public abstract class SceneTest : IDisposable
 
     protected static string Text(string look, string name)
     {
-        Match m = Regex.Match(look, "^" + Regex.Escape(name) + @" \(\S+, \S+\): (.*)$", RegexOptions.Multiline);
-        return m.Success ? m.Groups[1].Value : null;
+        string[] texts = Texts(look, name);
+        return texts.Length > 0 ? texts[0] : null;
     }
 
     protected static string[] Texts(string look, string name)
