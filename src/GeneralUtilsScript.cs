@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 
 public class GeneralUtilsScript : MonoBehaviour {
 
@@ -38,7 +39,7 @@ public class GeneralUtilsScript : MonoBehaviour {
         if (xmlElement != null)
         {
             float floatValue;
-            float.TryParse(xmlElement.InnerText, out floatValue);
+            float.TryParse(xmlElement.InnerText, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out floatValue);
 
             outValue = floatValue;
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 using Xunit;
@@ -113,5 +114,17 @@ public class DataTests : SceneTest
         GeneralUtilsScript.setFloatlValue(root["x"], out f, 2.5f);
         GeneralUtilsScript.setLonglValue(root["x"], out l, 4);
         Assert.Equal((true, 3u, 2.5f, 4L), (b, u, f, l));
+
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            GeneralUtilsScript.setFloatlValue(root["f"], out f, 1);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+        Assert.Equal(0.5f, f);
     }
 }
