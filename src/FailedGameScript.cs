@@ -28,8 +28,7 @@ public class FailedGameScript : MonoBehaviour
 
 
 	/// <summary>
-	/// Held here because restart may run before Start has found the Text components; Start copies
-	/// these in.
+	/// Held here because Start copies these in whenever it runs, also after restart has set them.
 	/// </summary>
 	private string mHeaderPendingText;
 	private string mFaileReasonPendingText;
@@ -139,6 +138,12 @@ public class FailedGameScript : MonoBehaviour
 	
 	public void restart()
 	{
+		// Start finds the manager, texts and buttons; restart may be called before it has run.
+		if (manager == null)
+		{
+			Start();
+		}
+
 		mHeaderPendingText = "Level   " + (manager.mCurrentLevelData.levelIndex + 1).ToString();
 
 		// A limit of 0 means that limit is unused. Moves are checked before time. If neither limit
@@ -154,7 +159,7 @@ public class FailedGameScript : MonoBehaviour
 			mFaileReasonPendingText = LangScript.getString("failed_game__ran_out_of_time");
 		}
 		
-		// Before Start runs these fields are null, and Start applies the pending texts later.
+		// These are null only when the panel has no such Text.
 		if (mHeaderText != null)
 		{
 			mHeaderText.text = mHeaderPendingText;

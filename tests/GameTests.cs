@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>A level from its start to the finish or failed panel, and the buttons around the board.</summary>
@@ -85,6 +86,13 @@ public class GameTests : SceneTest
         Assert.Equal("You ran out of moves", Text(Look(), "MessageText"));
         Click("FailedScreenLevelsButton");
         Assert.Equal(9, Count(Look(), "[click] LevelSelectionBox(Clone)"));
+
+        // A copy of the panel restarted before its Start has run.
+        FailedGameScript copy = UnityEngine.Object.Instantiate(GameObject.Find("FailedGame")).GetComponent<FailedGameScript>();
+        copy.restart();
+        Run("wait 1");
+        Assert.Equal("Level   1", copy.transform.Find("HeaderText").GetComponent<Text>().text);
+        Assert.Equal("You ran out of moves", copy.transform.Find("MessageText").GetComponent<Text>().text);
     }
 
     [Fact]
