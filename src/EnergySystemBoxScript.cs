@@ -70,7 +70,7 @@ public class EnergySystemBoxScript : MonoBehaviour {
 			}
 		}
 
-		// Listens from Start to the end of the object's life, with no matching StopListening here.
+		// Listens from Start until OnDestroy.
 		EventManagerScript.StartListening ("event_evergySystem_change", eventsListener);
 
         // Deactivating here stops Update and the event callbacks.
@@ -79,6 +79,10 @@ public class EnergySystemBoxScript : MonoBehaviour {
 		}	
 
 		currentEnergyCount = GameData.playerData.energySystem.currentCount;
+	}
+
+	void OnDestroy() {
+		EventManagerScript.StopListening ("event_evergySystem_change", eventsListener);
 	}
 
 	void Update() {

@@ -510,7 +510,11 @@ namespace UnityEngine
             }
             else if (obj is Component c)
             {
-                if (c is MonoBehaviour mb && mb.awoken && mb.enabled && c.gameObject.activeInHierarchy) Send(mb, "OnDisable");
+                if (c is MonoBehaviour mb && mb.awoken)
+                {
+                    if (mb.enabled && c.gameObject.activeInHierarchy) Send(mb, "OnDisable");
+                    Send(mb, "OnDestroy");
+                }
                 c.gameObject.components.Remove(c);
                 c.destroyed = true;
             }
@@ -526,7 +530,11 @@ namespace UnityEngine
         {
             go.destroyed = true;
             all.Remove(go);
-            foreach (Component c in go.components) c.destroyed = true;
+            foreach (Component c in go.components)
+            {
+                if (c is MonoBehaviour mb && mb.awoken && !mb.destroyed) Send(mb, "OnDestroy");
+                c.destroyed = true;
+            }
             foreach (Transform child in go.transform.children) MarkDestroyed(child.gameObject);
         }
     }

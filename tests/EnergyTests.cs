@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -30,6 +31,17 @@ public class EnergyTests : SceneTest
         Run("resume");
         Assert.Equal(12u, Energy.currentCount);
         Assert.Matches("^in 02:[23][0-9]$", Text(Look(), "Time2Text"));
+
+        // A destroyed bar no longer hears energy changes.
+        Click("BackButton");
+        UnityEngine.Object.Destroy(GameObject.Find("EnergySystemBox"));
+        Run("wait 0.1");
+        List<AudioClip> played = Find<AudioSource>("Main Camera").playedClips;
+        played.Clear();
+        EnergySystemUtilsScript utils = Find<EnergySystemUtilsScript>("GameManager");
+        utils.decreaseLives(1);
+        utils.increaseLives(1);
+        Assert.DoesNotContain(played, clip => clip.name == "sound_openGotEnergy");
     }
 
     [Fact]
