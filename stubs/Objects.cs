@@ -532,7 +532,7 @@ namespace UnityEngine
             all.Remove(go);
             foreach (Component c in go.components)
             {
-                if (c is MonoBehaviour mb && mb.awoken && !mb.destroyed) Send(mb, "OnDestroy");
+                if (c is MonoBehaviour mb && mb.awoken) Send(mb, "OnDestroy");
                 c.destroyed = true;
             }
             foreach (Transform child in go.transform.children) MarkDestroyed(child.gameObject);
