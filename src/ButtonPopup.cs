@@ -33,7 +33,7 @@ public class ButtonPopup : MonoBehaviour {
 			if(count > 1) {
 				count = 1;
 			}
-			float size = Transitions.transictionEaseOutBack(count);
+			float size = Transitions.transitionEaseOutBack(count);
 			transform.localScale = new Vector3(size, size, 1);
 		}
 	}

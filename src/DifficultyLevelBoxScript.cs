@@ -72,9 +72,9 @@ public class DifficultyLevelBoxScript : ButtonPopup {
 			
 				float trasFactor;
 				if(astate == ModuleState.Exit)
-					trasFactor = Transitions.transictionEaseOutBack(1-count);
+					trasFactor = Transitions.transitionEaseOutBack(1-count);
 				else
-					trasFactor = Transitions.transictionEaseOutBack(count);
+					trasFactor = Transitions.transitionEaseOutBack(count);
 		
 				// A factor of 1 puts the box at minHeightPosition and 0 at maxHeightPosition;
 				// overshoot from the ease-out-back curve moves it past its slot.

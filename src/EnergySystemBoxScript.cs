@@ -94,12 +94,12 @@ public class EnergySystemBoxScript : MonoBehaviour {
 				// at speed 2 that is 0.05 s each way.
 				if(popEffectCounter < popEffectMaxGrow) {
 					// Adding 1 makes the scale rise from 1 rather than from 0.
-					trasFactor = Transitions.transictionEaseOutBack(popEffectCounter)+1;
+					trasFactor = Transitions.transitionEaseOutBack(popEffectCounter)+1;
 					transform.localScale = new Vector3(trasFactor, trasFactor, 1);
 					Debug.Log("--- counter: " + popEffectCounter + ", transition: " + trasFactor);
 				}
 				else if(popEffectCounter < popEffectMaxGrow*2) {
-					trasFactor = Transitions.transictionEaseOutBack(2*popEffectMaxGrow-popEffectCounter)+1;
+					trasFactor = Transitions.transitionEaseOutBack(2*popEffectMaxGrow-popEffectCounter)+1;
 					transform.localScale = new Vector3(trasFactor, trasFactor, 1);
 					Debug.Log("--- counter: " + popEffectCounter + ", transition: " + trasFactor);
 				}				
@@ -124,9 +124,9 @@ public class EnergySystemBoxScript : MonoBehaviour {
 
        	float trasFactor;
 				if(state==ModuleState.Exit)
-					trasFactor = Transitions.transictionEaseOutBack(1-size);
+					trasFactor = Transitions.transitionEaseOutBack(1-size);
 				else
-					trasFactor = Transitions.transictionEaseOutBack(size);
+					trasFactor = Transitions.transitionEaseOutBack(size);
 
 				transform.position = new Vector3(transform.position.x, minHeightPosition+(1-trasFactor)*(maxHeightPosition-minHeightPosition), 0);
 			}

@@ -99,13 +99,13 @@ public class FailedGameScript : MonoBehaviour
 			float eased;
 			if (state == ElementState.Enter)
 			{
-				eased = Transitions.transictionEaseOutBack(stateCounter);
+				eased = Transitions.transitionEaseOutBack(stateCounter);
 			}
 			else
 			{
 				// Exit plays the entry curve backwards, moving x from 0 back out to 1.5 screen
 				// widths.
-				eased = Transitions.transictionEaseOutBack(1 - stateCounter);
+				eased = Transitions.transitionEaseOutBack(1 - stateCounter);
 			}
 
 			float xPos = (1.0f - eased) * screenWidth * 1.5f;

@@ -76,11 +76,11 @@ public class FinishGameScript : MonoBehaviour
 			float eased;
 			if (state == ElementState.Enter)
 			{
-				eased = Transitions.transictionEaseOutBack(stateCounter);
+				eased = Transitions.transitionEaseOutBack(stateCounter);
 			}
 			else
 			{
-				eased = Transitions.transictionEaseOutBack(1 - stateCounter);
+				eased = Transitions.transitionEaseOutBack(1 - stateCounter);
 			}
 
 			float xPos = (1.0f - eased) * screenWidth * 1.5f;

@@ -230,11 +230,11 @@ public class GameBoxScript : MonoBehaviour
             float b;
             if (state == ElementState.Enter)
             {
-                b = Transitions.transictionEaseOutBack(stateCounter);
+                b = Transitions.transitionEaseOutBack(stateCounter);
             }
             else
             {
-                b = Transitions.transictionEaseOutBack(1f - stateCounter);
+                b = Transitions.transitionEaseOutBack(1f - stateCounter);
             }
             // b goes 0 to 1 on Enter and 1 to 0 on Exit, moving the board between 1.5 screen
             // widths right and its resting position; the ease-out-back curve overshoots slightly.

@@ -35,7 +35,7 @@ public class GameStarScript : MonoBehaviour {
 				finishGameScript.showStarFinished();
 			}
 			
-			float x =  Transitions.transictionEaseOutBack(showCounter);
+			float x =  Transitions.transitionEaseOutBack(showCounter);
 			transform.localScale = new Vector3(x,x,0);
 		}
 	}

@@ -68,9 +68,9 @@ public class InfoBoxScript : MonoBehaviour
 
             float multiplier;
             if (state == ElementState.Enter)
-                multiplier = Transitions.transictionEaseOutBack(stateCounter);
+                multiplier = Transitions.transitionEaseOutBack(stateCounter);
             else
-                multiplier = Transitions.transictionEaseOutBack(1 - stateCounter);
+                multiplier = Transitions.transitionEaseOutBack(1 - stateCounter);
 
             // multiplier 1 puts the panel at X 0 and 0 puts it off-screen. An ease-out-back curve
             // can overshoot past 1, which briefly pushes it left of centre.

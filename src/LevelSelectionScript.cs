@@ -64,9 +64,9 @@ public class LevelSelectionScript : MonoBehaviour {
 
             float multiplier;
             if (state == ElementState.Enter)
-                multiplier = Transitions.transictionEaseOutBack(stateCounter);
+                multiplier = Transitions.transitionEaseOutBack(stateCounter);
             else
-                multiplier = Transitions.transictionEaseOutBack(1 - stateCounter);
+                multiplier = Transitions.transitionEaseOutBack(1 - stateCounter);
 
             float posX = (1 - multiplier) * screenWidth*1.5f;
             gameObject.transform.localPosition = new Vector2(posX, gameObject.transform.localPosition.y);

@@ -19,7 +19,7 @@ public class Transitions : MonoBehaviour {
 		return t*t*t +1;
 	}
 
-	public static float transictionEaseOutBack(float input) {
+	public static float transitionEaseOutBack(float input) {
 		float t = input - 1.0f;
 		float s = 1.70158f;
 		// Back ease-out overshoots above 1 before ending at exactly 1 when the input is 1.

@@ -140,7 +140,7 @@ public class WorldSelectionScript : MonoBehaviour
                 transitionIndex = 1;
             }
 
-            float t = Transitions.transictionEaseOutBack(transitionIndex);
+            float t = Transitions.transitionEaseOutBack(transitionIndex);
             float pos = (transitionEndX - transitionStartX) * t + transitionStartX;
             gameObject.transform.localPosition = new Vector2(pos, 0);
         }
@@ -158,11 +158,11 @@ public class WorldSelectionScript : MonoBehaviour
 
             if (state == WorldSelectionScript.ElementState.Enter)
             {
-                val = Transitions.transictionEaseOutBack(stateCounter);
+                val = Transitions.transitionEaseOutBack(stateCounter);
             }
             else
             {
-                val = Transitions.transictionEaseOutBack(1 - stateCounter);
+                val = Transitions.transitionEaseOutBack(1 - stateCounter);
             }
 
             float startCenterPosition = (mCurrentIndex * selectionBoxWidth) + screenWidth;
