@@ -27,8 +27,8 @@ public class AppConfigurationScript {
 	public const int SECONDS_FOR_WARNING = 5;
 	public const int SECONDS_FOR_PRE_WARNING = 10;
 
-	public static Color MOVES_WANING_COLOR = Color.red;
-	public static Color MOVES_PRE_WANING_COLOR = Color.yellow;
-	public static Color TIMER_WANING_COLOR = Color.red;
-	public static Color TIMER_PRE_WANING_COLOR = Color.yellow;
+	public static Color MOVES_WARNING_COLOR = Color.red;
+	public static Color MOVES_PRE_WARNING_COLOR = Color.yellow;
+	public static Color TIMER_WARNING_COLOR = Color.red;
+	public static Color TIMER_PRE_WARNING_COLOR = Color.yellow;
 }

@@ -70,15 +70,15 @@ public class DifficultyLevelBoxScript : ButtonPopup {
 					count = 1;
 				}
 			
-				float trasFactor;
+				float transFactor;
 				if(astate == ModuleState.Exit)
-					trasFactor = Transitions.transitionEaseOutBack(1-count);
+					transFactor = Transitions.transitionEaseOutBack(1-count);
 				else
-					trasFactor = Transitions.transitionEaseOutBack(count);
+					transFactor = Transitions.transitionEaseOutBack(count);
 		
 				// A factor of 1 puts the box at minHeightPosition and 0 at maxHeightPosition;
 				// overshoot from the ease-out-back curve moves it past its slot.
-				transform.position = new Vector3(transform.position.x, minHeightPosition+(1-trasFactor)*(maxHeightPosition-minHeightPosition), 0);
+				transform.position = new Vector3(transform.position.x, minHeightPosition+(1-transFactor)*(maxHeightPosition-minHeightPosition), 0);
 			}
 			else
 			{

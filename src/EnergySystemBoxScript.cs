@@ -26,7 +26,7 @@ public class EnergySystemBoxScript : MonoBehaviour {
 	private float minHeightPosition;	
 	private bool bClicksEnabled = true;
 	private uint currentEnergyCount;
-	private SpriteRenderer mGreenPlusSpiteRenderer;
+	private SpriteRenderer mGreenPlusSpriteRenderer;
 	private SoundManager mSoundManagerScript;
 
 	void Awake() {
@@ -66,7 +66,7 @@ public class EnergySystemBoxScript : MonoBehaviour {
 		SpriteRenderer[] renderers = gameObject.GetComponentsInChildren<SpriteRenderer>();			
 		for(int i=0; i < renderers.Length; i++) {
 			if(renderers[i].name.Equals("green_plus")) {
-				mGreenPlusSpiteRenderer = renderers[i];
+				mGreenPlusSpriteRenderer = renderers[i];
 			}
 		}
 
@@ -89,19 +89,19 @@ public class EnergySystemBoxScript : MonoBehaviour {
 		if(isPopEffectOn) {
 			if(state==ModuleState.Shown) {
 				popEffectCounter += Time.deltaTime * popEffectSpeed;				
-                                float trasFactor;
+                                float transFactor;
 				// Pop grows over the first 0.1 counter units and shrinks back over the next 0.1;
 				// at speed 2 that is 0.05 s each way.
 				if(popEffectCounter < popEffectMaxGrow) {
 					// Adding 1 makes the scale rise from 1 rather than from 0.
-					trasFactor = Transitions.transitionEaseOutBack(popEffectCounter)+1;
-					transform.localScale = new Vector3(trasFactor, trasFactor, 1);
-					Debug.Log("--- counter: " + popEffectCounter + ", transition: " + trasFactor);
+					transFactor = Transitions.transitionEaseOutBack(popEffectCounter)+1;
+					transform.localScale = new Vector3(transFactor, transFactor, 1);
+					Debug.Log("--- counter: " + popEffectCounter + ", transition: " + transFactor);
 				}
 				else if(popEffectCounter < popEffectMaxGrow*2) {
-					trasFactor = Transitions.transitionEaseOutBack(2*popEffectMaxGrow-popEffectCounter)+1;
-					transform.localScale = new Vector3(trasFactor, trasFactor, 1);
-					Debug.Log("--- counter: " + popEffectCounter + ", transition: " + trasFactor);
+					transFactor = Transitions.transitionEaseOutBack(2*popEffectMaxGrow-popEffectCounter)+1;
+					transform.localScale = new Vector3(transFactor, transFactor, 1);
+					Debug.Log("--- counter: " + popEffectCounter + ", transition: " + transFactor);
 				}				
 				else {
 					transform.localScale = new Vector3(1, 1, 1);
@@ -122,13 +122,13 @@ public class EnergySystemBoxScript : MonoBehaviour {
 					size = 1;
 				}
 
-       	float trasFactor;
+       	float transFactor;
 				if(state==ModuleState.Exit)
-					trasFactor = Transitions.transitionEaseOutBack(1-size);
+					transFactor = Transitions.transitionEaseOutBack(1-size);
 				else
-					trasFactor = Transitions.transitionEaseOutBack(size);
+					transFactor = Transitions.transitionEaseOutBack(size);
 
-				transform.position = new Vector3(transform.position.x, minHeightPosition+(1-trasFactor)*(maxHeightPosition-minHeightPosition), 0);
+				transform.position = new Vector3(transform.position.x, minHeightPosition+(1-transFactor)*(maxHeightPosition-minHeightPosition), 0);
 			}
 			else {
 				if(state==ModuleState.Exit) {
@@ -217,7 +217,7 @@ public class EnergySystemBoxScript : MonoBehaviour {
 		}
 		
 		bClicksEnabled = bEnable;	
-		mGreenPlusSpiteRenderer.gameObject.SetActive(bEnable);
+		mGreenPlusSpriteRenderer.gameObject.SetActive(bEnable);
 	}
 
 	private void OnMouseUp() {

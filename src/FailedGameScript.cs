@@ -20,7 +20,7 @@ public class FailedGameScript : MonoBehaviour
 	public float speed = 1.4f;
 	
 	private ButtonPopup mRetryButtonScript;
-	private ButtonPopup mlevelsButtonScript;
+	private ButtonPopup mLevelsButtonScript;
 
 	private Text mHeaderText;
 	private Text mMessageText;
@@ -31,7 +31,7 @@ public class FailedGameScript : MonoBehaviour
 	/// Held here because Start copies these in whenever it runs, also after restart has set them.
 	/// </summary>
 	private string mHeaderPendingText;
-	private string mFaileReasonPendingText;
+	private string mFailReasonPendingText;
 	
 	// Use this for initialization
 	void Start () 
@@ -53,7 +53,7 @@ public class FailedGameScript : MonoBehaviour
 			else if (texts[i].name.Equals("MessageText"))
 			{
 				mMessageText = texts[i];
-				mMessageText.text = mFaileReasonPendingText;
+				mMessageText.text = mFailReasonPendingText;
 			}
 		}
 		
@@ -66,7 +66,7 @@ public class FailedGameScript : MonoBehaviour
 			}
 			else if (buttonPopup[i].name.Equals("FailedScreenLevelsButton"))
 			{
-				mlevelsButtonScript = buttonPopup[i];
+				mLevelsButtonScript = buttonPopup[i];
 			}
 
 		}
@@ -120,7 +120,7 @@ public class FailedGameScript : MonoBehaviour
 				// Buttons become clickable only once a slide ends, after exit as well as after
 				// entry.
 				mRetryButtonScript.GetComponentInChildren<CircleCollider2D>().enabled = true;
-				mlevelsButtonScript.GetComponentInChildren<CircleCollider2D>().enabled = true;
+				mLevelsButtonScript.GetComponentInChildren<CircleCollider2D>().enabled = true;
 			}
 	
 		}
@@ -130,7 +130,7 @@ public class FailedGameScript : MonoBehaviour
 	public void hide()
 	{
 		mRetryButtonScript.GetComponentInChildren<CircleCollider2D>().enabled = false;
-		mlevelsButtonScript.GetComponentInChildren<CircleCollider2D>().enabled = false;
+		mLevelsButtonScript.GetComponentInChildren<CircleCollider2D>().enabled = false;
 	
 		this.stateCounter = 0.0f;
 		this.state = ElementState.Exit;
@@ -151,24 +151,24 @@ public class FailedGameScript : MonoBehaviour
 		if (manager.mCurrentLevelData.movesLimit > 0 &&
 		    manager.mCurrentLevelData.numOfSteps == manager.mCurrentLevelData.movesLimit)
 		{
-			mFaileReasonPendingText = LangScript.getString("failed_game__ran_out_of_moves");
+			mFailReasonPendingText = LangScript.getString("failed_game__ran_out_of_moves");
 		}
 		else if (manager.mCurrentLevelData.timeLimit > 0 &&
 		         manager.mCurrentLevelData.numOfSeconds == manager.mCurrentLevelData.timeLimit)
 		{
-			mFaileReasonPendingText = LangScript.getString("failed_game__ran_out_of_time");
+			mFailReasonPendingText = LangScript.getString("failed_game__ran_out_of_time");
 		}
 		
 		// These are null only when the panel has no such Text.
 		if (mHeaderText != null)
 		{
 			mHeaderText.text = mHeaderPendingText;
-			mMessageText.text = mFaileReasonPendingText;
+			mMessageText.text = mFailReasonPendingText;
 		}
 
 		// Buttons stay unclickable while the panel slides in.
 		mRetryButtonScript.GetComponentInChildren<CircleCollider2D>().enabled = false;
-		mlevelsButtonScript.GetComponentInChildren<CircleCollider2D>().enabled = false;
+		mLevelsButtonScript.GetComponentInChildren<CircleCollider2D>().enabled = false;
 		
 		this.stateCounter = 0.0f;
 		this.state = ElementState.Enter;

@@ -27,7 +27,7 @@ public class FinishGameScript : MonoBehaviour
 	private GameStarScript[] mStarsScript;
 	private ButtonPopup mNextButtonScript;
 	private ButtonPopup mRetryButtonScript;
-	private ButtonPopup mlevelsButtonScript;
+	private ButtonPopup mLevelsButtonScript;
 
 	private GameObject stepsTextGameObject;
 	private GameObject timeTextGameObject;
@@ -45,7 +45,7 @@ public class FinishGameScript : MonoBehaviour
 		mStarsScript[2] = GameObject.Find("GameStar3").GetComponent<GameStarScript>();
 		mNextButtonScript = GameObject.Find("FinishScreenNextButton").GetComponent<ButtonPopup>();
 		mRetryButtonScript = GameObject.Find("FinishScreenRetryButton").GetComponent<ButtonPopup>();
-		mlevelsButtonScript = GameObject.Find("FinishScreenLevelsButton").GetComponent<ButtonPopup>();
+		mLevelsButtonScript = GameObject.Find("FinishScreenLevelsButton").GetComponent<ButtonPopup>();
 			
 		
 		float xPos = screenWidth * 1.5f;
@@ -113,7 +113,7 @@ public class FinishGameScript : MonoBehaviour
 	{
 		mNextButtonScript.GetComponentInChildren<CircleCollider2D>().enabled = false;
 		mRetryButtonScript.GetComponentInChildren<CircleCollider2D>().enabled = false;
-		mlevelsButtonScript.GetComponentInChildren<CircleCollider2D>().enabled = false;
+		mLevelsButtonScript.GetComponentInChildren<CircleCollider2D>().enabled = false;
 		
 		this.stateCounter = 0.0f;
 		this.state = ElementState.Exit;
@@ -133,7 +133,7 @@ public class FinishGameScript : MonoBehaviour
 		
 		mNextButtonScript.GetComponentInChildren<CircleCollider2D>().enabled = false;
 		mRetryButtonScript.GetComponentInChildren<CircleCollider2D>().enabled = false;
-		mlevelsButtonScript.GetComponentInChildren<CircleCollider2D>().enabled = false;
+		mLevelsButtonScript.GetComponentInChildren<CircleCollider2D>().enabled = false;
 
 		// The Next renderer is enabled for every level index except 8, and this method never
 		// disables it.
@@ -267,7 +267,7 @@ public class FinishGameScript : MonoBehaviour
 					mNextButtonScript.GetComponentInChildren<CircleCollider2D>().enabled = true;
 				}
 				mRetryButtonScript.GetComponentInChildren<CircleCollider2D>().enabled = true;
-				mlevelsButtonScript.GetComponentInChildren<CircleCollider2D>().enabled = true;
+				mLevelsButtonScript.GetComponentInChildren<CircleCollider2D>().enabled = true;
 			}
 		}
 	}

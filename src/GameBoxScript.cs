@@ -30,7 +30,7 @@ public class GameBoxScript : MonoBehaviour
     public float speed = 1.4f;
     float countDownSpeed = 1;
 
-    int currentScableIndex;
+    int currentScrumbleIndex;
     Text timeText;
     Text movesText;
 
@@ -302,7 +302,7 @@ public class GameBoxScript : MonoBehaviour
         }else{
             GameData.SetLevelParams(currentLevelData, GameData.playerData.currentDifficaulty, manager.mCurrentWorldData.worldIndex);                                                      
             mMovesQueue.Clear();
-            currentScableIndex = 1;
+            currentScrumbleIndex = 1;
             totalPauseTime = 0;
             stateCounter = 0;
             currentLevelData.numOfSteps = 0;
@@ -431,10 +431,10 @@ public class GameBoxScript : MonoBehaviour
         }
 
         if(movesCount < AppConfigurationScript.MOVES_FOR_WARNING){
-            movesText.color = AppConfigurationScript.MOVES_WANING_COLOR;
+            movesText.color = AppConfigurationScript.MOVES_WARNING_COLOR;
         }
         else if(movesCount < AppConfigurationScript.MOVES_FOR_PRE_WARNING){
-            movesText.color = AppConfigurationScript.MOVES_PRE_WANING_COLOR;
+            movesText.color = AppConfigurationScript.MOVES_PRE_WARNING_COLOR;
         }
         else
         {
@@ -473,10 +473,10 @@ public class GameBoxScript : MonoBehaviour
                     }
                 }else if(timeRemaining < AppConfigurationScript.SECONDS_FOR_WARNING){
                     mSoundManagerScript.playSound(mSoundManagerScript.sound_tick);
-                    timeText.color = AppConfigurationScript.TIMER_WANING_COLOR;
+                    timeText.color = AppConfigurationScript.TIMER_WARNING_COLOR;
                 }else if(timeRemaining < AppConfigurationScript.SECONDS_FOR_PRE_WARNING){
                     mSoundManagerScript.playSound(mSoundManagerScript.sound_tick);
-                    timeText.color = AppConfigurationScript.TIMER_PRE_WANING_COLOR;
+                    timeText.color = AppConfigurationScript.TIMER_PRE_WARNING_COLOR;
                 }else{
                     timeText.color = Color.white;
                 }
@@ -607,11 +607,11 @@ public class GameBoxScript : MonoBehaviour
             mMovesQueue.Add(currentMove);
 
             // Each finished scramble move immediately starts the next one, so the scramble runs as
-            // a chain of moveFinished callbacks rather than a loop; currentScableIndex starts at 1
+            // a chain of moveFinished callbacks rather than a loop; currentScrumbleIndex starts at 1
             // and counts moves already started.
-            if (currentScableIndex < currentLevelData.scrumbleNum)
+            if (currentScrumbleIndex < currentLevelData.scrumbleNum)
             {
-                currentScableIndex++;
+                currentScrumbleIndex++;
                 MoveRandomCube(gamePicPartScript);
             }
             else
@@ -684,12 +684,12 @@ public class GameBoxScript : MonoBehaviour
     void MoveRandomCube(GamePicPartScript lastMovingPart)
     {
         GamePicPartScript emptyCube = findEmptyCube();
-        ArrayList directionPosibiliteis =  new ArrayList();
+        ArrayList directionPossibilities =  new ArrayList();
 
-        directionPosibiliteis.Add(MoveDirection.Down);
-        directionPosibiliteis.Add(MoveDirection.Up);
-        directionPosibiliteis.Add(MoveDirection.Left);
-        directionPosibiliteis.Add(MoveDirection.Right);
+        directionPossibilities.Add(MoveDirection.Down);
+        directionPossibilities.Add(MoveDirection.Up);
+        directionPossibilities.Add(MoveDirection.Left);
+        directionPossibilities.Add(MoveDirection.Right);
 
         Debug.Log("MoveRandomCube, emty cube, x: " + emptyCube.currentXIndex + ", y: " + emptyCube.currentYIndex);
 
@@ -697,23 +697,23 @@ public class GameBoxScript : MonoBehaviour
         // edge three, the middle four.
         if (emptyCube.currentYIndex == cubeSize - 1)
         {
-            directionPosibiliteis.Remove(MoveDirection.Up);
+            directionPossibilities.Remove(MoveDirection.Up);
         }
         else if (emptyCube.currentYIndex == 0)
         {
-            directionPosibiliteis.Remove(MoveDirection.Down);
+            directionPossibilities.Remove(MoveDirection.Down);
         }
 
         if (emptyCube.currentXIndex ==cubeSize - 1)
         {
-            directionPosibiliteis.Remove(MoveDirection.Right);
+            directionPossibilities.Remove(MoveDirection.Right);
         }
         else if (emptyCube.currentXIndex == 0)
         {
-            directionPosibiliteis.Remove(MoveDirection.Left);
+            directionPossibilities.Remove(MoveDirection.Left);
         }
 
-        Debug.Log("MoveRandomCube, Possible directions: " + directionPosibiliteis.Count);
+        Debug.Log("MoveRandomCube, Possible directions: " + directionPossibilities.Count);
 
         GamePicPartScript targetCube = null;
         MoveDirection targetMoveDirection = MoveDirection.Down;
@@ -725,13 +725,13 @@ public class GameBoxScript : MonoBehaviour
         // always succeeds.
         while (!isValidTargetCube)
         {
-            int randomIndex = UnityEngine.Random.Range(0, directionPosibiliteis.Count);
+            int randomIndex = UnityEngine.Random.Range(0, directionPossibilities.Count);
             Debug.Log("MoveRandomCube, randomIndex: " + randomIndex);
-            for (int i = 0; i < directionPosibiliteis.Count; i++)
+            for (int i = 0; i < directionPossibilities.Count; i++)
             {
-                Debug.Log("MoveRandomCube, directionPosibiliteis # " + i + ", " + directionPosibiliteis[i]);
+                Debug.Log("MoveRandomCube, directionPossibilities # " + i + ", " + directionPossibilities[i]);
             }
-            MoveDirection randomDirection = (MoveDirection)(int)directionPosibiliteis[randomIndex];
+            MoveDirection randomDirection = (MoveDirection)(int)directionPossibilities[randomIndex];
 
             switch (randomDirection)
             {
@@ -870,20 +870,20 @@ public class GameBoxScript : MonoBehaviour
     /// </summary>
     int calculateNumOfStarsForLevel()
     {
-        int numofStars = 3;
+        int numOfStars = 3;
 
         bool shouldConsiderNrOfMovesOrTime = false;
 
         if (GameData.playerData.NumbersEnabled)
         {
-            numofStars--;
+            numOfStars--;
             Debug.Log("GameBoxScript, calculateNumOfStarsForLevel. One star less because was using numbers");
         }
 
         if (currentLevelData.movesLimit > 0){
             // Integer division: a limit of 15 allows 7 steps before a star is lost.
             if(currentLevelData.numOfSteps > currentLevelData.movesLimit / 2){
-                numofStars --;
+                numOfStars --;
                 shouldConsiderNrOfMovesOrTime = true;
                 Debug.Log("GameBoxScript, calculateNumOfStarsForLevel. One star less because number of moves");
             }
@@ -891,13 +891,13 @@ public class GameBoxScript : MonoBehaviour
 
         if(!shouldConsiderNrOfMovesOrTime && currentLevelData.timeLimit > 0){
             if(currentLevelData.numOfSeconds > currentLevelData.timeLimit / 2){
-                numofStars --;
+                numOfStars --;
                 shouldConsiderNrOfMovesOrTime = true;
                 Debug.Log("GameBoxScript, calculateNumOfStarsForLevel. One star less because of time");
             }
         }
-        Debug.Log("GameBoxScript, calculateNumOfStarsForLevel. numOfStars = " + numofStars);
-        return numofStars;
+        Debug.Log("GameBoxScript, calculateNumOfStarsForLevel. numOfStars = " + numOfStars);
+        return numOfStars;
     }
 
     void changeState(ElementState newState)

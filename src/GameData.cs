@@ -126,7 +126,7 @@ public class GameData {
 		return worldData.getNumOfStars() >= worldData.minStars;
 	}
 
-	public static string getIstallerName() {
+	public static string getInstallerName() {
 		return Application.installerName;
 	}
 

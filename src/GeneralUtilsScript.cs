@@ -19,7 +19,7 @@ public class GeneralUtilsScript : MonoBehaviour {
         }
     }
 
-    public static void setUintlValue(XmlElement xmlElement, out uint outValue, uint defValue)
+    public static void setUintValue(XmlElement xmlElement, out uint outValue, uint defValue)
     {
         if (xmlElement != null)
         {
@@ -34,7 +34,7 @@ public class GeneralUtilsScript : MonoBehaviour {
         }
     }
 
-    public static void setFloatlValue(XmlElement xmlElement, out float outValue, float defValue)
+    public static void setFloatValue(XmlElement xmlElement, out float outValue, float defValue)
     {
         if (xmlElement != null)
         {
@@ -49,7 +49,7 @@ public class GeneralUtilsScript : MonoBehaviour {
         }
     }
 
-    public static void setLonglValue(XmlElement xmlElement, out long outValue, long defValue)
+    public static void setLongValue(XmlElement xmlElement, out long outValue, long defValue)
     {
         if (xmlElement != null)
         {

@@ -24,7 +24,7 @@ public class LevelSelectionScript : MonoBehaviour {
     void Start () {
         manager = GameObject.FindObjectOfType<PlayByOrder>();
         levels = new GameObject[9];
-        GameObject ieveSelectionBox = (GameObject)Resources.Load("LevelSelectionBox");
+        GameObject levelSelectionBoxPrefab = (GameObject)Resources.Load("LevelSelectionBox");
 
         screenWidth = SetResolution.width / 100f;
         float posX = screenWidth * 1.5f;
@@ -32,7 +32,7 @@ public class LevelSelectionScript : MonoBehaviour {
         gameObject.transform.localPosition = new Vector2(posX, gameObject.transform.localPosition.y);
         for (int i =  0; i < 9; i++)
         {
-            levels[i] = Instantiate(ieveSelectionBox);
+            levels[i] = Instantiate(levelSelectionBoxPrefab);
             levels[i].transform.parent = gameObject.transform;
             levels[i].transform.localScale = Vector2.one;
             GameData.LevelData levelData = manager.mCurrentWorldData.levels[i];

@@ -61,9 +61,9 @@ public class RateUsSystem {
 		public UserControl(){
 			// Equals is called on the result, so a null installer name throws
 			// NullReferenceException here.
-			string istallerName = GameData.getIstallerName ();
+			string installerName = GameData.getInstallerName ();
 			
-			if (istallerName.Equals ("com.amazon.venezia")) { //Amazon Market
+			if (installerName.Equals ("com.amazon.venezia")) { //Amazon Market
 				rateUsLink = "amzn://apps/android?p=com.example.tilegame";
 						} else {
 				rateUsLink = "https://play.google.com/store/apps/details?id=com.example.tilegame";

@@ -105,21 +105,21 @@ public class DataTests : SceneTest
         doc.LoadXml("<c><b>true</b><u>7</u><f>0.5</f><l>-9</l></c>");
         XmlElement root = doc.DocumentElement;
         GeneralUtilsScript.setBoolValue(root["b"], out bool b, false);
-        GeneralUtilsScript.setUintlValue(root["u"], out uint u, 1);
-        GeneralUtilsScript.setFloatlValue(root["f"], out float f, 1);
-        GeneralUtilsScript.setLonglValue(root["l"], out long l, 1);
+        GeneralUtilsScript.setUintValue(root["u"], out uint u, 1);
+        GeneralUtilsScript.setFloatValue(root["f"], out float f, 1);
+        GeneralUtilsScript.setLongValue(root["l"], out long l, 1);
         Assert.Equal((true, 7u, 0.5f, -9L), (b, u, f, l));
         GeneralUtilsScript.setBoolValue(root["x"], out b, true);
-        GeneralUtilsScript.setUintlValue(root["x"], out u, 3);
-        GeneralUtilsScript.setFloatlValue(root["x"], out f, 2.5f);
-        GeneralUtilsScript.setLonglValue(root["x"], out l, 4);
+        GeneralUtilsScript.setUintValue(root["x"], out u, 3);
+        GeneralUtilsScript.setFloatValue(root["x"], out f, 2.5f);
+        GeneralUtilsScript.setLongValue(root["x"], out l, 4);
         Assert.Equal((true, 3u, 2.5f, 4L), (b, u, f, l));
 
         CultureInfo culture = CultureInfo.CurrentCulture;
         CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         try
         {
-            GeneralUtilsScript.setFloatlValue(root["f"], out f, 1);
+            GeneralUtilsScript.setFloatValue(root["f"], out f, 1);
         }
         finally
         {
