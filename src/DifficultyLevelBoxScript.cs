@@ -2,12 +2,12 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Difficulty button that slides down from above the screen to a slot set by show1.
+/// Difficulty button that slides down from above the screen to a slot set by show.
 /// </summary>
 public class DifficultyLevelBoxScript : ButtonPopup {
 	private enum ModuleState {Hidden, Shown, Enter, Exit};	
 	private float count;
-	private ModuleState astate;
+	private ModuleState state;
 	private float maxHeightPosition;
 	private float minHeightPosition;
 
@@ -17,7 +17,7 @@ public class DifficultyLevelBoxScript : ButtonPopup {
 	private Text mDifficultyLevelText;
 	private Text mStarsText;
 
-	private float aspeed = 1.7f;
+	private float speed = 1.7f;
 
 	private SpriteRenderer mVSpriteRenderer;
 	private SpriteRenderer mLockSpriteRenderer;
@@ -26,7 +26,7 @@ public class DifficultyLevelBoxScript : ButtonPopup {
 	void Start () {
 		base.Start();
 
-		astate = ModuleState.Hidden;
+		state = ModuleState.Hidden;
 
 		// Start position is half the screen height in world units (pixels / 100 / 2) plus the
 		// box's own height, so the box begins fully off-screen.
@@ -59,19 +59,19 @@ public class DifficultyLevelBoxScript : ButtonPopup {
 	
 	// Update is called once per frame
 	void Update () {
-		if(astate == ModuleState.Enter || astate == ModuleState.Exit)
+		if(state == ModuleState.Enter || state == ModuleState.Exit)
 		{
 			if(count < 1)
 			{
 				// At speed 1.7 the slide takes about 0.59 seconds.
-				count += Time.deltaTime * aspeed;
+				count += Time.deltaTime * speed;
 				if(count > 1)
 				{
 					count = 1;
 				}
 			
 				float transFactor;
-				if(astate == ModuleState.Exit)
+				if(state == ModuleState.Exit)
 					transFactor = Transitions.transitionEaseOutBack(1-count);
 				else
 					transFactor = Transitions.transitionEaseOutBack(count);
@@ -82,11 +82,11 @@ public class DifficultyLevelBoxScript : ButtonPopup {
 			}
 			else
 			{
-				if(astate == ModuleState.Exit)
+				if(state == ModuleState.Exit)
 				{
 					changeState(ModuleState.Hidden);
 				}
-				else if(astate == ModuleState.Enter)
+				else if(state == ModuleState.Enter)
 				{
 					changeState(ModuleState.Shown);
 				}
@@ -95,13 +95,13 @@ public class DifficultyLevelBoxScript : ButtonPopup {
 	}
 
 	private void changeState(ModuleState newState) {
-		if(astate != newState)
+		if(state != newState)
 		{
-	 		astate = newState;
+	 		state = newState;
 		}	
 	}	
 
-	public void show1(float positionInScreen) {
+	public void show(float positionInScreen) {
 		count = 0f;		
 		float spaceBetweenBlocks = SetResolution.height/100f/30f;		
 		float blockHeight = GetComponent<Renderer>().bounds.size.y;		
@@ -112,7 +112,7 @@ public class DifficultyLevelBoxScript : ButtonPopup {
 		restart();
 	}
 	
-	public void hide1() {
+	public void hide() {
 		count = 0f;
 		changeState(ModuleState.Exit);		
 	}

@@ -82,13 +82,13 @@ public class DifficultyLevelScreenScript : MonoBehaviour {
 
 	IEnumerator showButtons() {		
 		// Boxes enter bottom-first, 0.1 s apart, with Easy at the top.
-		difficultyLevelBoxes[3].show1(-1.5f);
+		difficultyLevelBoxes[3].show(-1.5f);
 		yield return new WaitForSeconds(0.1f);
-		difficultyLevelBoxes[2].show1(-0.5f);
+		difficultyLevelBoxes[2].show(-0.5f);
 		yield return new WaitForSeconds(0.1f);
-		difficultyLevelBoxes[1].show1(0.5f);
+		difficultyLevelBoxes[1].show(0.5f);
 		yield return new WaitForSeconds(0.1f);
-		difficultyLevelBoxes[0].show1(1.5f);
+		difficultyLevelBoxes[0].show(1.5f);
 	}
 
 	public void hide() {
@@ -97,12 +97,12 @@ public class DifficultyLevelScreenScript : MonoBehaviour {
 
 	IEnumerator hideButtons() {		
 		// Boxes leave in the reverse order of showButtons.
-		difficultyLevelBoxes[0].hide1();
+		difficultyLevelBoxes[0].hide();
 		yield return new WaitForSeconds(0.1f);
-		difficultyLevelBoxes[1].hide1();
+		difficultyLevelBoxes[1].hide();
 		yield return new WaitForSeconds(0.1f);
-		difficultyLevelBoxes[2].hide1();
+		difficultyLevelBoxes[2].hide();
 		yield return new WaitForSeconds(0.1f);
-		difficultyLevelBoxes[3].hide1();
+		difficultyLevelBoxes[3].hide();
 	}
 }

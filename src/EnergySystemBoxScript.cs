@@ -21,7 +21,7 @@ public class EnergySystemBoxScript : MonoBehaviour {
 
 	private ModuleState state;	
 	private float speed = 2.0f;
-	private float size;
+	private float progress;
 	private float maxHeightPosition;
 	private float minHeightPosition;	
 	private bool bClicksEnabled = true;
@@ -115,18 +115,18 @@ public class EnergySystemBoxScript : MonoBehaviour {
 		}		
 		
 		if(state==ModuleState.Enter || state==ModuleState.Exit) {
-			if(size < 1) {
+			if(progress < 1) {
 				// At speed 2 the slide takes 0.5 seconds.
-				size += Time.deltaTime * speed;
-				if(size > 1) {
-					size = 1;
+				progress += Time.deltaTime * speed;
+				if(progress > 1) {
+					progress = 1;
 				}
 
        	float transFactor;
 				if(state==ModuleState.Exit)
-					transFactor = Transitions.transitionEaseOutBack(1-size);
+					transFactor = Transitions.transitionEaseOutBack(1-progress);
 				else
-					transFactor = Transitions.transitionEaseOutBack(size);
+					transFactor = Transitions.transitionEaseOutBack(progress);
 
 				transform.position = new Vector3(transform.position.x, minHeightPosition+(1-transFactor)*(maxHeightPosition-minHeightPosition), 0);
 			}
@@ -154,7 +154,7 @@ public class EnergySystemBoxScript : MonoBehaviour {
 			// Restarting from Exit resets the slide to the start rather than reversing from where
 			// it is.
 			if(state == ModuleState.Hidden || state == ModuleState.Exit) {
-				size = 0.0f;			
+				progress = 0.0f;			
 				changeState(ModuleState.Enter);
 			}
 		}
@@ -162,7 +162,7 @@ public class EnergySystemBoxScript : MonoBehaviour {
 
 	public void hide() {		
 		if(state == ModuleState.Shown || state == ModuleState.Enter) {
-			size = 0.0f;		
+			progress = 0.0f;		
 			changeState(ModuleState.Exit);		
 		}
 	}	

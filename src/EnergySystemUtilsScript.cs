@@ -90,7 +90,7 @@ public class EnergySystemUtilsScript : MonoBehaviour
 	}
 
 	private bool energyCheck() {
-        bool tempWorker = false;
+        bool keepLoopWorking = false;
 
         if (GameData.playerData.energySystem.currentCount < GameData.playerData.energySystem.energySystemMaxCount) {
 			DateTime lastGrantTime = DateTime.FromBinary(GameData.playerData.energySystem.lastGrantTime);
@@ -102,28 +102,28 @@ public class EnergySystemUtilsScript : MonoBehaviour
 				GameData.playerData.energySystem.currentCount += numOfLifeToAdd;
                 if (GameData.playerData.energySystem.currentCount >= GameData.playerData.energySystem.energySystemMaxCount) {
 					GameData.playerData.energySystem.currentCount = GameData.playerData.energySystem.energySystemMaxCount;
-					tempWorker = false;
+					keepLoopWorking = false;
                 } else {
 					double totalSeconds = timePassedFromLastGrant.TotalSeconds;
-					double temp = GameData.playerData.energySystem.energySystemFillRateMin*60;
+					double fillPeriodSeconds = GameData.playerData.energySystem.energySystemFillRateMin*60;
 					// Keeps the unfinished part of a period: 25 minutes at a rate of 10 moves
 					// lastGrantTime to 5 minutes ago, so progress toward the next unit is kept.
-					double leftover = totalSeconds % temp;
+					double leftover = totalSeconds % fillPeriodSeconds;
 					DateTime newLastGrantTime = now.AddSeconds(-leftover); //save the last second update extra things
 					GameData.playerData.energySystem.lastGrantTime = newLastGrantTime.ToBinary();
 					
 					// Always true in this branch; the cap case is handled above.
 					if(GameData.playerData.energySystem.currentCount < GameData.playerData.energySystem.energySystemMaxCount) {
-                        tempWorker = true;
+                        keepLoopWorking = true;
                     }
                 }
 				GameData.SaveData();
 			}
 			else {		
-				tempWorker = true;
+				keepLoopWorking = true;
 			}
 		}
 
-        return tempWorker;
+        return keepLoopWorking;
 	}	
 }

@@ -234,7 +234,7 @@ public class FinishGameScript : MonoBehaviour
 		{
 			state = ElementState.Idle;
 
-			bool someBool = true;
+			bool staysOnThisScreen = true;
 			
 			// If this world is finished, there are two exits. When the next world index is below 6
 			// but still locked, the player goes to world selection. When the next index would
@@ -248,19 +248,19 @@ public class FinishGameScript : MonoBehaviour
 					if (GameData.playerData.worldsData[GameData.playerData.currentDifficaulty][manager.mCurrentWorldData.worldIndex + 1].isLocked)
 					{
 						manager.goToWorldsSelection();
-						someBool = false;
+						staysOnThisScreen = false;
 					}
 				}
 				else
 				{
 					manager.goToDifficultySelection();
-					someBool = false;
+					staysOnThisScreen = false;
 				}
 				
 			}
 
 			// Otherwise the player stays on this screen, so its buttons become clickable.
-			if (someBool)
+			if (staysOnThisScreen)
 			{
 				if (manager.mCurrentLevelData.numOfStarsOfLastLevel > 0)
 				{

@@ -227,18 +227,18 @@ public class GameBoxScript : MonoBehaviour
             {
                 stateCounter = 1;
             }
-            float b;
+            float eased;
             if (state == ElementState.Enter)
             {
-                b = Transitions.transitionEaseOutBack(stateCounter);
+                eased = Transitions.transitionEaseOutBack(stateCounter);
             }
             else
             {
-                b = Transitions.transitionEaseOutBack(1f - stateCounter);
+                eased = Transitions.transitionEaseOutBack(1f - stateCounter);
             }
-            // b goes 0 to 1 on Enter and 1 to 0 on Exit, moving the board between 1.5 screen
+            // eased goes 0 to 1 on Enter and 1 to 0 on Exit, moving the board between 1.5 screen
             // widths right and its resting position; the ease-out-back curve overshoots slightly.
-            float targetX = (1 - b) * screenWidth * 1.5f;
+            float targetX = (1 - eased) * screenWidth * 1.5f;
             transform.localPosition = new Vector2(targetX, transform.localPosition.y);
 
             if (stateCounter == 1)
@@ -577,11 +577,11 @@ public class GameBoxScript : MonoBehaviour
     {
 
         GamePicPartScript emptyCube = findEmptyCube();
-        GameObject temp0 = GameData.picParts[emptyCube.currentXIndex, emptyCube.currentYIndex];
+        GameObject emptyCubeObject = GameData.picParts[emptyCube.currentXIndex, emptyCube.currentYIndex];
         // Swaps the moved tile and the empty slot both in the grid array and in their current
         // indices, keeping picParts[x,y] and each tile's currentX/YIndex in step.
         GameData.picParts[emptyCube.currentXIndex, emptyCube.currentYIndex] = GameData.picParts[gamePicPartScript.currentXIndex, gamePicPartScript.currentYIndex];
-        GameData.picParts[gamePicPartScript.currentXIndex, gamePicPartScript.currentYIndex] = temp0;
+        GameData.picParts[gamePicPartScript.currentXIndex, gamePicPartScript.currentYIndex] = emptyCubeObject;
 
         int tempIndex =  emptyCube.currentXIndex;
         emptyCube.currentXIndex = gamePicPartScript.currentXIndex;
@@ -872,7 +872,7 @@ public class GameBoxScript : MonoBehaviour
     {
         int numOfStars = 3;
 
-        bool shouldConsiderNrOfMovesOrTime = false;
+        bool starLostForMovesOrTime = false;
 
         if (GameData.playerData.NumbersEnabled)
         {
@@ -884,15 +884,15 @@ public class GameBoxScript : MonoBehaviour
             // Integer division: a limit of 15 allows 7 steps before a star is lost.
             if(currentLevelData.numOfSteps > currentLevelData.movesLimit / 2){
                 numOfStars --;
-                shouldConsiderNrOfMovesOrTime = true;
+                starLostForMovesOrTime = true;
                 Debug.Log("GameBoxScript, calculateNumOfStarsForLevel. One star less because number of moves");
             }
         }
 
-        if(!shouldConsiderNrOfMovesOrTime && currentLevelData.timeLimit > 0){
+        if(!starLostForMovesOrTime && currentLevelData.timeLimit > 0){
             if(currentLevelData.numOfSeconds > currentLevelData.timeLimit / 2){
                 numOfStars --;
-                shouldConsiderNrOfMovesOrTime = true;
+                starLostForMovesOrTime = true;
                 Debug.Log("GameBoxScript, calculateNumOfStarsForLevel. One star less because of time");
             }
         }

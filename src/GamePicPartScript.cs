@@ -52,7 +52,7 @@ public class GamePicPartScript : MonoBehaviour {
 	/// <summary>
 	/// Shared 0..1 progress for both FadeIn and Moving, so starting either one restarts it.
 	/// </summary>
-	private	float size = 1;
+	private	float progress = 1;
     private float slideSpeed = 6;
     private float fadeSpeed = 1;
 	
@@ -77,15 +77,15 @@ public class GamePicPartScript : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if (state == CubeState.FadeIn) {
-						if (size < 1) {
-								size += Time.deltaTime * fadeSpeed;
+						if (progress < 1) {
+								progress += Time.deltaTime * fadeSpeed;
 
                                 // Clamp so a long frame can't push the ease input past 1. The
                                 // switch to Idle comes on the next frame.
-                                if (size > 1)
-                                    size = 1;
+                                if (progress > 1)
+                                    progress = 1;
 
-								float gradient = Transitions.transitionEaseOut (size);
+								float gradient = Transitions.transitionEaseOut (progress);
 								Color cubeColor = gameObject.GetComponent<Renderer>().material.color;
                                 cubeColor.a = gradient;
 								gameObject.GetComponent<Renderer>().material.color = cubeColor;
@@ -94,15 +94,15 @@ public class GamePicPartScript : MonoBehaviour {
 								state = CubeState.Idle;
 						}
 				} else if (state == CubeState.Moving) {
-						if (size < 1) {
+						if (progress < 1) {
 								// One scripted step takes 1/scrumbleSpeed seconds; at 18 that is
 								// about 0.056 s. A fade at fadeSpeed 1 takes 1 s.
-								size += Time.deltaTime * GameData.playerData.userControl.scrumbleSpeed;
+								progress += Time.deltaTime * GameData.playerData.userControl.scrumbleSpeed;
 
-                                if (size > 1)
-                                    size = 1;
+                                if (progress > 1)
+                                    progress = 1;
 
-								float gradient = Transitions.transitionEaseOut (size);
+								float gradient = Transitions.transitionEaseOut (progress);
 								float xPos = (newXPosition - originalXPosition) * gradient + originalXPosition;
 								float yPos = (newYPosition - originalYPosition) * gradient + originalYPosition;
 								Vector3 cubePos = new Vector3 (xPos, yPos, 0);
@@ -167,7 +167,7 @@ public class GamePicPartScript : MonoBehaviour {
 		originalXPosition = gameObject.transform.localPosition.x;
 		originalYPosition = gameObject.transform.localPosition.y;
 		// Restart progress; the start position was captured just above.
-		size = 0;
+		progress = 0;
 		state = CubeState.Moving;
 	}
 
@@ -301,7 +301,7 @@ public class GamePicPartScript : MonoBehaviour {
 		cubeColor.a = 0;
 		gameObject.GetComponent<Renderer>().material.color = cubeColor;
 		gameObject.GetComponent<Renderer>().enabled = true;
-		size = 0;
+		progress = 0;
 		state = CubeState.FadeIn;
 	}
 

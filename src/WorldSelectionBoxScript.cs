@@ -42,9 +42,9 @@ public class WorldSelectionBoxScript : MonoBehaviour {
 						mSoundManagerScript.playSound(mSoundManagerScript.sound_openNewWorld);
 						bOpenSoundPlayed = true;
 					}
-					float showBaloonTransitionPercent = Transitions.transitionEaseOut(showEffectCounter - 1.0f);
+					float unlockTransitionPercent = Transitions.transitionEaseOut(showEffectCounter - 1.0f);
 					Color c = lockedSprite.GetComponent<Renderer>().material.color;
-					c.a = 1.0f - showBaloonTransitionPercent;
+					c.a = 1.0f - unlockTransitionPercent;
 					lockedSprite.GetComponent<Renderer>().material.color = c;
 				}
 			} else {

@@ -39,11 +39,11 @@ public class WorldSelectionScript : MonoBehaviour
 
         screenWidth = SetResolution.width / 100f;
         worlds = new GameObject[6];
-        GameObject loader = (GameObject)Resources.Load("WorldSelectionBox");
+        GameObject worldSelectionBoxPrefab = (GameObject)Resources.Load("WorldSelectionBox");
 
         for (int i = 0; i < 6; i++)
         {
-            worlds[i] = (GameObject)Instantiate(loader);
+            worlds[i] = (GameObject)Instantiate(worldSelectionBoxPrefab);
             worlds[i].transform.parent = gameObject.transform;
             worlds[i].transform.localScale = Vector2.one;
 
@@ -52,8 +52,8 @@ public class WorldSelectionScript : MonoBehaviour
             worldSelectionBoxScript.setWorldData(worldData);
 
             elementWidth = worlds[i].GetComponent<Renderer>().bounds.size.y * 0.9f;
-            float yPos = i * elementWidth;
-            worlds[i].transform.localPosition = new Vector2(yPos, 0);
+            float xPos = i * elementWidth;
+            worlds[i].transform.localPosition = new Vector2(xPos, 0);
         }
 
         float startCenterPosition = (mCurrentIndex * selectionBoxWidth) + screenWidth;
@@ -109,14 +109,14 @@ public class WorldSelectionScript : MonoBehaviour
         }
         else
         {
-            Vector3 mousePoint1 = new Vector3(Input.mousePosition.x, 0, 0);
-            Vector3 curPosition1 = Camera.main.ScreenToWorldPoint(mousePoint1);
+            Vector3 tapPoint = new Vector3(Input.mousePosition.x, 0, 0);
+            Vector3 tapPosition = Camera.main.ScreenToWorldPoint(tapPoint);
 
-            Debug.Log("curPosition1.x: " + curPosition1.x + ", elementWidth / 2: " + (elementWidth / 2));
+            Debug.Log("tapPosition.x: " + tapPosition.x + ", elementWidth / 2: " + (elementWidth / 2));
 
             GameData.WorldData worldData = GameData.playerData.worldsData[GameData.playerData.currentDifficaulty][mCurrentIndex];
             
-            if ((curPosition1.x > -elementWidth / 2) && (curPosition1.x < elementWidth / 2) && !worldData.isLocked)
+            if ((tapPosition.x > -elementWidth / 2) && (tapPosition.x < elementWidth / 2) && !worldData.isLocked)
             {
                 Debug.Log("Selected world: " + mCurrentIndex);
                 GameData.playerData.lastSelectedWorld = mCurrentIndex;

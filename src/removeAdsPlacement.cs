@@ -15,7 +15,7 @@ public class removeAdsPlacement : MonoBehaviour
     public float speed = 4f;
 
     private ButtonState state = ButtonState.Hidden;
-    private float radio;
+    private float progress;
 
     private Text mText;
 
@@ -39,16 +39,16 @@ public class removeAdsPlacement : MonoBehaviour
     {
         if ((state == removeAdsPlacement.ButtonState.Enter) || (state == removeAdsPlacement.ButtonState.Exit))
         {
-            if (radio < 1)
+            if (progress < 1)
             {
-                radio += Time.deltaTime * speed;
+                progress += Time.deltaTime * speed;
 
                 float val = (state == removeAdsPlacement.ButtonState.Enter) ? 1 : 0;
                 Color meshColor = gameObject.GetComponentInChildren<Renderer>().material.color;
 
-                if (radio >= 1 || radio == 1)
+                if (progress >= 1 || progress == 1)
                 {
-                    radio = 1;
+                    progress = 1;
 
                     if (state == removeAdsPlacement.ButtonState.Enter)
                     {
@@ -67,14 +67,14 @@ public class removeAdsPlacement : MonoBehaviour
                 {
                     if (state == removeAdsPlacement.ButtonState.Enter)
                     {
-                        val = Transitions.transitionEaseOut(radio);
-                        meshColor.a = radio;
+                        val = Transitions.transitionEaseOut(progress);
+                        meshColor.a = progress;
                         gameObject.GetComponentInChildren<Renderer>().material.color = meshColor;
                     }
                     else if (state == removeAdsPlacement.ButtonState.Exit)
                     {
-                        meshColor.a = 1 - radio;
-                        val = Transitions.transitionEaseOut(1 - radio);
+                        meshColor.a = 1 - progress;
+                        val = Transitions.transitionEaseOut(1 - progress);
                     }
                 }
 
@@ -120,13 +120,13 @@ public class removeAdsPlacement : MonoBehaviour
 
     public void hide()
     {
-        radio = 0;
+        progress = 0;
         state = ButtonState.Exit;
     }
 
     public void show()
     {
-        radio = 0;
+        progress = 0;
         state = ButtonState.Enter;
     }
 }
