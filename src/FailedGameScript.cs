@@ -42,7 +42,7 @@ public class FailedGameScript : MonoBehaviour
         // Pixel width divided by 100, so a width of 1920 gives 19.2.
         screenWidth = SetResolution.width / 100.0f;
 
-		Text[] texts = base.gameObject.GetComponentsInChildren<Text>();
+		Text[] texts = gameObject.GetComponentsInChildren<Text>();
 		for (int i = 0; i < texts.Length; ++i)
 		{
 			if (texts[i].name.Equals("HeaderText"))
@@ -57,7 +57,7 @@ public class FailedGameScript : MonoBehaviour
 			}
 		}
 		
-		ButtonPopup[] buttonPopup = base.gameObject.GetComponentsInChildren<ButtonPopup>();
+		ButtonPopup[] buttonPopup = gameObject.GetComponentsInChildren<ButtonPopup>();
 		for (int i = 0; i < buttonPopup.Length; ++i)
 		{
 			if (buttonPopup[i].name.Equals("FailedScreenRetryButton"))
@@ -74,7 +74,7 @@ public class FailedGameScript : MonoBehaviour
 		
 		// Parks the panel 1.5 screen widths to the right of x = 0 until restart slides it in.
 		float xPos = screenWidth * 1.5f;
-		base.transform.localPosition = new Vector2(xPos, base.transform.localPosition.y);
+		transform.localPosition = new Vector2(xPos, transform.localPosition.y);
 	
 	}
 	
@@ -110,7 +110,7 @@ public class FailedGameScript : MonoBehaviour
 
 			float xPos = (1.0f - eased) * screenWidth * 1.5f;
 			
-			base.transform.localPosition = new Vector2(xPos, base.transform.localPosition.y);
+			transform.localPosition = new Vector2(xPos, transform.localPosition.y);
 			
 			
 			// The exact comparison holds because of the clamp above.

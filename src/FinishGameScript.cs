@@ -49,7 +49,7 @@ public class FinishGameScript : MonoBehaviour
 			
 		
 		float xPos = screenWidth * 1.5f;
-		base.transform.localPosition = new Vector2(xPos, base.transform.localPosition.y);
+		transform.localPosition = new Vector2(xPos, transform.localPosition.y);
 
 	    stepsTextGameObject = GameObject.Find("Steps");
 		timeTextGameObject = GameObject.Find("Timer");
@@ -85,7 +85,7 @@ public class FinishGameScript : MonoBehaviour
 
 			float xPos = (1.0f - eased) * screenWidth * 1.5f;
 			
-			base.transform.localPosition = new Vector2(xPos, base.transform.localPosition.y);
+			transform.localPosition = new Vector2(xPos, transform.localPosition.y);
 			
 			
 			if (stateCounter == 1.0f)

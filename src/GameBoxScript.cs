@@ -377,7 +377,7 @@ public class GameBoxScript : MonoBehaviour
             {
                 for (int y = 0; y < cubeSize; y++)
                 {
-                    GameData.picParts[x, y] = Instantiate(prefab) as GameObject;
+                    GameData.picParts[x, y] = Instantiate(prefab);
                     GameData.picParts[x, y].transform.parent = gameObject.transform;
                     Rect rect = new Rect(x * imageWidth / cubeSize, y * imageHeight / cubeSize, imageWidth / cubeSize, imageHeight / cubeSize);
 
@@ -731,7 +731,7 @@ public class GameBoxScript : MonoBehaviour
             {
                 Debug.Log("MoveRandomCube, directionPossibilities # " + i + ", " + directionPossibilities[i]);
             }
-            MoveDirection randomDirection = (MoveDirection)(int)directionPossibilities[randomIndex];
+            MoveDirection randomDirection = (MoveDirection)directionPossibilities[randomIndex];
 
             switch (randomDirection)
             {

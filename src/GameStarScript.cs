@@ -6,7 +6,7 @@ public class GameStarScript : MonoBehaviour {
 	public Sprite starEmptySprite;
 	public Sprite starFullSprite;
 	
-	public float showSpeed = (float)1.4;
+	public float showSpeed = 1.4f;
 	private float showCounter;
 	private bool showAnimation;
 

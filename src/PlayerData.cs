@@ -109,13 +109,13 @@ public class EnergySystem {
 	/// </summary>
 	public uint currentCount = 16;
 		
-	public float numOfMovesForEnergyRate = (float)0.25;
+	public float numOfMovesForEnergyRate = 0.25f;
 
-	public float numOfTimeForEnergyRate = (float)0.25;
+	public float numOfTimeForEnergyRate = 0.25f;
 
 	public uint numOfEnergyForHint = 3;
 	
-	public float hintHelpThreshold = (float)0.6;
+	public float hintHelpThreshold = 0.6f;
 
 
 	public uint energySystemSmallPack = 50;
@@ -137,10 +137,10 @@ public class EnergySystem {
 [System.Serializable]
 public class LevelsFormulaConfig {
 	
-	public float  sp1 = (float)2.1;
-	public float  sp2 = (float)3;
-	public float  sp3 = (float)2;
-	public float  sp4 = (float)0.3;
+	public float  sp1 = 2.1f;
+	public float  sp2 = 3;
+	public float  sp3 = 2;
+	public float  sp4 = 0.3f;
 	
 	public uint mp1;
 	public uint mp2 = 3;

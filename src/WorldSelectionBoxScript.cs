@@ -78,7 +78,7 @@ public class WorldSelectionBoxScript : MonoBehaviour {
 		texts[1].text = GameData.getWorldName(aWorldData.worldIndex);
 
 
-		int starAchieved = (int)worldData.getNumOfStars();
+		int starAchieved = worldData.getNumOfStars();
 		Debug.Log ("starAchieved: " + starAchieved + ", world index: " + worldData.worldIndex);
 		// Shown as stars achieved over minStars, for example "3/10".
 		texts[0].text = starAchieved.ToString() + "/" + worldData.minStars.ToString();

@@ -43,7 +43,7 @@ public class WorldSelectionScript : MonoBehaviour
 
         for (int i = 0; i < 6; i++)
         {
-            worlds[i] = (GameObject)Instantiate(worldSelectionBoxPrefab);
+            worlds[i] = Instantiate(worldSelectionBoxPrefab);
             worlds[i].transform.parent = gameObject.transform;
             worlds[i].transform.localScale = Vector2.one;
 
@@ -156,7 +156,7 @@ public class WorldSelectionScript : MonoBehaviour
 
             float val;
 
-            if (state == WorldSelectionScript.ElementState.Enter)
+            if (state == ElementState.Enter)
             {
                 val = Transitions.transitionEaseOutBack(stateCounter);
             }
@@ -171,7 +171,7 @@ public class WorldSelectionScript : MonoBehaviour
 
             if (stateCounter == 1)
             {
-                state = WorldSelectionScript.ElementState.Idle;
+                state = ElementState.Idle;
             }
         }
     }
@@ -210,6 +210,6 @@ public class WorldSelectionScript : MonoBehaviour
         }
 
         stateCounter = 0;
-        state = WorldSelectionScript.ElementState.Enter;
+        state = ElementState.Enter;
     }
 }

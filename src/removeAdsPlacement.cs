@@ -37,20 +37,20 @@ public class removeAdsPlacement : MonoBehaviour
 
     void Update()
     {
-        if ((state == removeAdsPlacement.ButtonState.Enter) || (state == removeAdsPlacement.ButtonState.Exit))
+        if ((state == ButtonState.Enter) || (state == ButtonState.Exit))
         {
             if (progress < 1)
             {
                 progress += Time.deltaTime * speed;
 
-                float val = (state == removeAdsPlacement.ButtonState.Enter) ? 1 : 0;
+                float val = (state == ButtonState.Enter) ? 1 : 0;
                 Color meshColor = gameObject.GetComponentInChildren<Renderer>().material.color;
 
                 if (progress >= 1 || progress == 1)
                 {
                     progress = 1;
 
-                    if (state == removeAdsPlacement.ButtonState.Enter)
+                    if (state == ButtonState.Enter)
                     {
                         state = ButtonState.Shown;
                         meshColor.a = 1;
@@ -65,13 +65,13 @@ public class removeAdsPlacement : MonoBehaviour
                 }
                 else
                 {
-                    if (state == removeAdsPlacement.ButtonState.Enter)
+                    if (state == ButtonState.Enter)
                     {
                         val = Transitions.transitionEaseOut(progress);
                         meshColor.a = progress;
                         gameObject.GetComponentInChildren<Renderer>().material.color = meshColor;
                     }
-                    else if (state == removeAdsPlacement.ButtonState.Exit)
+                    else if (state == ButtonState.Exit)
                     {
                         meshColor.a = 1 - progress;
                         val = Transitions.transitionEaseOut(1 - progress);
@@ -113,7 +113,7 @@ public class removeAdsPlacement : MonoBehaviour
 
     void OnMouseUp()
     {
-		if (state == removeAdsPlacement.ButtonState.Shown) {
+		if (state == ButtonState.Shown) {
 			BillingManager.instance.startBilling(AppConfigurationScript.IN_APP__REMOVE_ADS);
 		}
     }
