@@ -94,7 +94,7 @@ public class BillingManager : MonoBehaviour, IStoreListener
 
         isReady = true;
 
-        EventManagerScript.TriggerEvent("event_billingManagerReady");
+        EventManagerScript.TriggerEvent(EventManagerScript.EVENT__BILLING_MANAGER_READY);
     }
 
     public void CheckProducts()

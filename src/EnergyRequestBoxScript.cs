@@ -151,12 +151,12 @@ public class EnergyRequestBoxScript : ButtonPopup {
 	void OnEnable()
 	{
 		eventsListener = new UnityAction(TriggerFunction);
-		EventManagerScript.StartListening ("event_evergySystem_change", eventsListener);
+		EventManagerScript.StartListening (EventManagerScript.EVENT__ENERGY_SYSTEM__CHANGE, eventsListener);
 	}    
 
 	void OnDisable()
 	{
-		EventManagerScript.StopListening ("event_evergySystem_change", eventsListener);
+		EventManagerScript.StopListening (EventManagerScript.EVENT__ENERGY_SYSTEM__CHANGE, eventsListener);
 		eventsListener = null;
 	}		
 

@@ -71,7 +71,7 @@ public class EnergySystemBoxScript : MonoBehaviour {
 		}
 
 		// Listens from Start until OnDestroy.
-		EventManagerScript.StartListening ("event_evergySystem_change", eventsListener);
+		EventManagerScript.StartListening (EventManagerScript.EVENT__ENERGY_SYSTEM__CHANGE, eventsListener);
 
         // Deactivating here stops Update and the event callbacks.
         if (!GameData.playerData.energySystem.energySystemEnabled) {
@@ -82,7 +82,7 @@ public class EnergySystemBoxScript : MonoBehaviour {
 	}
 
 	void OnDestroy() {
-		EventManagerScript.StopListening ("event_evergySystem_change", eventsListener);
+		EventManagerScript.StopListening (EventManagerScript.EVENT__ENERGY_SYSTEM__CHANGE, eventsListener);
 	}
 
 	void Update() {

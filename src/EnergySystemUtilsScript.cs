@@ -22,7 +22,7 @@ public class EnergySystemUtilsScript : MonoBehaviour
 			if(GameData.playerData.energySystem.energySystemEnabled && energyCheck()) {
 				StartCoroutine( energySystemMainLoop() );
 			}
-			EventManagerScript.TriggerEvent("event_evergySystem_change");
+			EventManagerScript.TriggerEvent(EventManagerScript.EVENT__ENERGY_SYSTEM__CHANGE);
 		}
 	}
 
@@ -30,7 +30,7 @@ public class EnergySystemUtilsScript : MonoBehaviour
 		if(GameData.playerData.energySystem.energySystemEnabled && energyCheck()) {
 			StartCoroutine( energySystemMainLoop() );
 		}
-		EventManagerScript.TriggerEvent("event_evergySystem_change");
+		EventManagerScript.TriggerEvent(EventManagerScript.EVENT__ENERGY_SYSTEM__CHANGE);
 	}
 
 	public void decreaseLives(uint numOfLives) {
@@ -49,7 +49,7 @@ public class EnergySystemUtilsScript : MonoBehaviour
                 StartCoroutine(energySystemMainLoop());
             }
 			GameData.SaveData();
-			EventManagerScript.TriggerEvent("event_evergySystem_change");
+			EventManagerScript.TriggerEvent(EventManagerScript.EVENT__ENERGY_SYSTEM__CHANGE);
 		}
 	}
 
@@ -61,7 +61,7 @@ public class EnergySystemUtilsScript : MonoBehaviour
 				energyLoopIsWorking = false;
 			}
 			GameData.SaveData();
-			EventManagerScript.TriggerEvent("event_evergySystem_change");
+			EventManagerScript.TriggerEvent(EventManagerScript.EVENT__ENERGY_SYSTEM__CHANGE);
 		}
 	}
 
@@ -72,7 +72,7 @@ public class EnergySystemUtilsScript : MonoBehaviour
 			if(!energyCheck()) {
 				energyLoopIsWorking = false;
 			}
-			EventManagerScript.TriggerEvent("event_evergySystem_change");
+			EventManagerScript.TriggerEvent(EventManagerScript.EVENT__ENERGY_SYSTEM__CHANGE);
 			if(energyLoopIsWorking) {
 				yield return new WaitForSeconds(1);
 			}

@@ -89,12 +89,12 @@ public class removeAdsPlacement : MonoBehaviour
     void OnEnable()
     {
         eventsListener = new UnityAction(BillingReadyTriggerFunction);
-        EventManagerScript.StartListening("event_billingManagerReady", eventsListener);
+        EventManagerScript.StartListening(EventManagerScript.EVENT__BILLING_MANAGER_READY, eventsListener);
     }
 
     void OnDisable()
     {
-        EventManagerScript.StopListening("event_billingManagerReady", eventsListener);
+        EventManagerScript.StopListening(EventManagerScript.EVENT__BILLING_MANAGER_READY, eventsListener);
         eventsListener = null;
     }
 
