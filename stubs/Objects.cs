@@ -280,7 +280,6 @@ namespace UnityEngine
         internal MonoBehaviour owner;
         internal int resumeFrame;
         internal float resumeTime;
-        internal bool done;
     }
 
     public sealed class WaitForSeconds
@@ -491,7 +490,6 @@ namespace UnityEngine
             }
             if (!more)
             {
-                co.done = true;
                 coroutines.Remove(co);
                 return;
             }

@@ -120,7 +120,7 @@ namespace UnityEngine
             }
             foreach (Coroutine co in Engine.coroutines.ToArray())
             {
-                if (!co.done && co.resumeFrame <= Time.frameCount && Time.time + 0.0001f >= co.resumeTime && Engine.coroutines.Contains(co)) Engine.Step(co);
+                if (co.resumeFrame <= Time.frameCount && Time.time + 0.0001f >= co.resumeTime && Engine.coroutines.Contains(co)) Engine.Step(co);
             }
             foreach (Engine.Timer timer in Engine.invokes.ToArray())
             {
