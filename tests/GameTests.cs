@@ -26,7 +26,7 @@ public class GameTests : SceneTest
 
         int emptyX = empty.currentXIndex, emptyY = empty.currentYIndex;
         GameObject tile = GameData.picParts[emptyX == 0 ? 1 : emptyX - 1, emptyY];
-        Slide(emptyX == 0 ? 1 : emptyX - 1, emptyY);
+        SlideBesideTheGap();
         Assert.Same(tile, GameData.picParts[emptyX, emptyY]);
         Assert.Equal("32", Text(Look(), "MovesCounter"));
         int secondsLeft = int.Parse(Text(Look(), "TimeCounter").Substring(3));
