@@ -159,7 +159,8 @@ public abstract class SceneTest : IDisposable
             GamePicPartScript p = part.GetComponent<GamePicPartScript>();
             board[p.currentXIndex + p.currentYIndex * n] = p.originalXIndex + p.originalYIndex * n;
         }
-        int emptyCell = Empty().currentXIndex + Empty().currentYIndex * n;
+        GamePicPartScript empty = Empty();
+        int emptyCell = empty.currentXIndex + empty.currentYIndex * n;
         List<int> path = new List<int>();
         for (int depth = 0; !Search(board, n, emptyCell, -1, depth, path); depth++) Assert.True(depth < 30);
         foreach (int cell in path) Slide(cell % n, cell / n);
